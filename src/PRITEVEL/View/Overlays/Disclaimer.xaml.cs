@@ -1,0 +1,12 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace PRITEVEL.View.Overlays
+{
+    public partial class Disclaimer : UserControl
+    {
+        #region Constructor
+        public Disclaimer(){ InitializeComponent(); }             
+        #endregion
+    }
+}

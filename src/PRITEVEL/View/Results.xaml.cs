@@ -1,0 +1,32 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using PRITEVEL.Controls;
+using PRITEVEL.Model;
+using HPCommon;
+using System.Timers;
+using System.Security.Policy;
+using IXVEVO.SupportFramework.SupportUtils;
+using IXVEVO.SupportFramework.UI.Navigation;
+using IXVEVO.SupportFramework.UI.ViewModel;
+using IXVEVO.SupportFramework.UI.Controls;
+using IXVEVO.SupportFramework.Common.AppProperties;
+
+namespace PRITEVEL.View
+{
+    public partial class Results : UserControl
+    {
+        public Results()
+        {
+            InitializeComponent();
+            this.Loaded += new RoutedEventHandler(Results_Loaded);
+        }
+        void Results_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (SupportAssistantCommon.IsBidirectionalLanguage == true)
+            {
+                this.FlowDirection = FlowDirection.RightToLeft;
+            }
+        }
+    }
+}
