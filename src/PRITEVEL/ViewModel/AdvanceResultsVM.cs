@@ -6,11 +6,9 @@ using System.Windows.Input;
 using System.Windows.Controls.Primitives;
 using PRITEVEL.Model;
 
-using HPCommon;
 using System.Timers;
 using IXVEVO.SupportFramework.UI.ViewModel;
 using IXVEVO.SupportFramework.UI.Navigation;
-using IXVEVO.SupportFramework.SupportUtils;
 using IXVEVO.SupportFramework.Localization;
 
 namespace PRITEVEL.ViewModel
@@ -110,7 +108,7 @@ namespace PRITEVEL.ViewModel
             }
             Application.Current.Properties["results"] = HCSettings.Results;
             BatteryHandlers battHandler = new BatteryHandlers(HCSettings);           
-            ObservableCollection<Battery> batteries = battHandler.setHealthStatus();
+            System.Collections.Generic.List<Battery> batteries = battHandler.setHealthStatus();
             foreach (Battery b in batteries)
             {
                 BatteryList.Add(b);

@@ -4,10 +4,8 @@ using System.Windows.Threading;
 using PRITEVEL.Controls;
 using PRITEVEL.Model;
 
-using HPCommon;
 using System.Timers;
 using System.Security.Policy;
-using IXVEVO.SupportFramework.SupportUtils;
 using IXVEVO.SupportFramework.UI.Navigation;
 using IXVEVO.SupportFramework.UI.ViewModel;
 using IXVEVO.SupportFramework.UI.Controls;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 
-using IXVEVO.SupportFramework.SupportInfo;
 using IXVEVO.SupportFramework.Localization;
 using IXVEVO.SupportFramework.UI.ViewModel;
 using IXVEVO.SupportFramework.Common.Utilities;
