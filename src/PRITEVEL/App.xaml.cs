@@ -1,0 +1,26 @@
+using System.IO;
+using System.Reflection;
+using System.Windows;
+
+namespace PRITEVEL
+{
+    public partial class App : Application
+    {
+        /// <summary> Started as PRITEVEL.exe [results-file]: a results file given is read instead of running the test. </summary>
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            string modeFlag = new csSettings().getProgDataPath() + "modeFlag.txt";
+            bool advancedMode;
+            Properties["advancedMode"] = File.Exists(modeFlag) && bool.TryParse(File.ReadAllText(modeFlag).Trim(), out advancedMode) && advancedMode;
+            Properties["serviceMode"] = false;
+            Properties["serviceModeUI"] = false;
+            Properties["stopped"] = false;
+            Properties["testModeUIFile"] = e.Args.Length > 0 ? e.Args[0] : "";
+            Properties["LightHouseLang"] = "false";
+            Properties["LaunchPoint"] = "";
+            Properties["version"] = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            new csSettings().setTranslationFiles();
+            base.OnStartup(e);
+        }
+    }
+}
