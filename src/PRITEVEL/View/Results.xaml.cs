@@ -26,5 +26,12 @@ namespace PRITEVEL.View
                 this.FlowDirection = FlowDirection.RightToLeft;
             }
         }
+
+        void ServiceMode_Click(object sender, RoutedEventArgs e)
+        {
+            Application.Current.Properties["serviceModeUI"] = true;
+            Navigator.SetOverlayContent(new Overlays.ServiceModeOverlay());
+            Navigator.SetOverlayVisibility(true);
+        }
     }
 }

@@ -11,6 +11,7 @@ namespace PRITEVEL.View
         public Testing()
         {
             InitializeComponent();
+            DataContext = new ViewModel.TestingViewModel();
             this.Loaded += new RoutedEventHandler(Testing_Loaded);
         }
         void Testing_Loaded(object sender, RoutedEventArgs e)

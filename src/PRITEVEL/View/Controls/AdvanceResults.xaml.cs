@@ -19,6 +19,7 @@ namespace PRITEVEL.View.Controls
         public AdvanceResults()
         {
             InitializeComponent();
+            DataContext = new ViewModel.AdvanceResultsVM();
             this.Loaded += new RoutedEventHandler(AdvanceResults_Loaded);
         }
 
@@ -28,6 +29,13 @@ namespace PRITEVEL.View.Controls
             {
                 this.FlowDirection = FlowDirection.RightToLeft;
             }
+        }
+
+        void ServiceMode_Click(object sender, RoutedEventArgs e)
+        {
+            Application.Current.Properties["serviceModeUI"] = true;
+            Navigator.SetOverlayContent(new Overlays.ServiceModeOverlay());
+            Navigator.SetOverlayVisibility(true);
         }
 
         #endregion

@@ -6,7 +6,7 @@ namespace PRITEVEL.View.Overlays
     public partial class Disclaimer : UserControl
     {
         #region Constructor
-        public Disclaimer(){ InitializeComponent(); }             
+        public Disclaimer(){ InitializeComponent(); DataContext = new ViewModel.DisclaimerVM(); }             
         #endregion
     }
 }

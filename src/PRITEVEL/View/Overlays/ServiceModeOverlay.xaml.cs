@@ -10,6 +10,7 @@ namespace PRITEVEL.View.Overlays
         #region Constructor
         public ServiceModeOverlay() {
             InitializeComponent();
+            DataContext = new ViewModel.ServiceModeVM();
             this.Loaded += new RoutedEventHandler(ServiceModeOverlay_Loaded);
         }
 
