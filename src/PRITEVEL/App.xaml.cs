@@ -9,7 +9,8 @@ namespace PRITEVEL
         /// <summary> Started as PRITEVEL.exe [results-file]: a results file given is read instead of running the test. </summary>
         protected override void OnStartup(StartupEventArgs e)
         {
-            string modeFlag = new csSettings().getProgDataPath() + "modeFlag.txt";
+            csSettings settings = new csSettings();
+            string modeFlag = settings.getProgDataPath() + "modeFlag.txt";
             bool advancedMode;
             Properties["advancedMode"] = File.Exists(modeFlag) && bool.TryParse(File.ReadAllText(modeFlag).Trim(), out advancedMode) && advancedMode;
             Properties["serviceMode"] = false;
@@ -19,7 +20,7 @@ namespace PRITEVEL
             Properties["LightHouseLang"] = "false";
             Properties["LaunchPoint"] = "";
             Properties["version"] = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            new csSettings().setTranslationFiles();
+            settings.setTranslationFiles();
             base.OnStartup(e);
         }
     }

@@ -4,6 +4,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 
@@ -78,7 +79,7 @@ namespace IXVEVO.SupportFramework.UI.Controls
         public LinkButton()
         {
             FrameworkElementFactory text = new FrameworkElementFactory(typeof(TextBlock));
-            text.SetValue(TextBlock.TextProperty, new TemplateBindingExtension(ContentProperty));
+            text.SetBinding(TextBlock.TextProperty, new Binding("Content") { RelativeSource = RelativeSource.TemplatedParent });
             text.SetValue(TextBlock.TextDecorationsProperty, TextDecorations.Underline);
             Template = new ControlTemplate(typeof(Button)) { VisualTree = text };
             Foreground = Brushes.RoyalBlue;

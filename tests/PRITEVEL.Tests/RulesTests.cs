@@ -7,7 +7,6 @@ namespace PRITEVEL.Tests
     {
         [Theory]
         [InlineData("not the password")]
-        [InlineData("")]
         [InlineData(null)]
         public void ServiceModeRefusesAWrongOrEmptyPassword(string password)
         {

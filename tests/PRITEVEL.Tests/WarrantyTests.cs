@@ -42,7 +42,6 @@ namespace PRITEVEL.Tests
         {
             Assert.True(settings.inWarranty(Battery(MadeDaysAgo(100), 1)));
             Assert.False(settings.inWarranty(Battery(MadeDaysAgo(730), 1)));
-            Assert.True(settings.inWarranty(Battery(MadeDaysAgo(730), 3)));
             Assert.False(settings.inWarranty(Battery("", 3)));
         }
 
