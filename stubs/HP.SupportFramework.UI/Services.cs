@@ -18,11 +18,6 @@ namespace IXVEVO.SupportFramework.HPSFWarranty
     {
         public enum WarrantyCategory { HPSFBC_APP }
 
-        private static string WarrantyKey
-        {
-            get { return @"Software\" + SharedCommon.Set64BitPath() + @"MellaDor\HPActiveSupport\HPSF\Warranty"; }
-        }
-
         /// <summary> The user's warranty opt-in: 1 once given, 0 until then. </summary>
         public static int WarrantyOptin
         {
@@ -52,7 +47,7 @@ namespace IXVEVO.SupportFramework.HPSFWarranty
         {
             try
             {
-                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(WarrantyKey))
+                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\" + SharedCommon.Set64BitPath() + @"MellaDor\HPActiveSupport\HPSF\Warranty"))
                 {
                     return DateTime.ParseExact((string)key.GetValue("Born_On_Date"), "yyyyMMdd", null);
                 }
