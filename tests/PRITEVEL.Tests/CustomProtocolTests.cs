@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using IXVEVO.SupportFramework.Common.Utilities;
 using Microsoft.Win32;
 using Xunit;
@@ -24,7 +25,7 @@ namespace PRITEVEL.Tests
                 }
                 using (RegistryKey command = Registry.ClassesRoot.OpenSubKey(protocol + @"\shell\open\command"))
                 {
-                    Assert.Equal("\"" + ExePath + "\" %1", command.GetValue(""));
+                    Assert.Equal("\"" + ExePath + "\" \"%1\"", command.GetValue(""));
                 }
 
                 CustomProtocol.UnregisterUrlProtocol(protocol, ExePath);
@@ -39,8 +40,43 @@ namespace PRITEVEL.Tests
             }
         }
 
+        private static void CallPrivate(string method, params object[] args)
+        {
+            typeof(CustomProtocol).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+        }
+
         [Fact]
-        public void HandlersPathIsFoundThroughFirefoxProfilesIni()
+        public void UnregisterDeletesOnlyTheElevationPolicyKeyOfItsOwnProgram()
+        {
+            string policy = @"Software\PRITEVEL-Test-" + Guid.NewGuid().ToString("N") + @"\ElevationPolicy";
+            try
+            {
+                using (RegistryKey other = Registry.LocalMachine.CreateSubKey(policy + @"\{other}"))
+                {
+                    other.SetValue("AppName", "other.exe");
+                }
+
+                CallPrivate("AddOrRemoveSecurityWarningKey", policy, ExePath, true);
+                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(policy))
+                {
+                    Assert.Equal(2, key.SubKeyCount);
+                }
+
+                CallPrivate("AddOrRemoveSecurityWarningKey", policy, ExePath, false);
+                CallPrivate("AddOrRemoveSecurityWarningKey", policy, ExePath, false);
+                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(policy))
+                {
+                    Assert.Equal(new[] { "{other}" }, key.GetSubKeyNames());
+                }
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(policy.Substring(0, policy.LastIndexOf('\\')), false);
+            }
+        }
+
+        [Fact]
+        public void FirefoxHandlersAreFoundThroughProfilesIniAndTheProtocolEntryIsCutWhole()
         {
             string config = Path.Combine(Path.GetTempPath(), "pritevel-config-" + Guid.NewGuid().ToString("N"));
             string firefox = Path.Combine(config, "Mozilla", "firefox");
@@ -60,6 +96,16 @@ namespace PRITEVEL.Tests
                 File.WriteAllText(handlers, "{\"schemes\":{}}");
 
                 Assert.Equal(handlers, CustomProtocol.GetHandlersPath());
+
+                const string mailto = "\"mailto\":{\"handlers\":[null,{\"name\":\"Mail\",\"uriTemplate\":\"https://mail.example/?to=%s\"}]}";
+                const string own = "\"pritevel-test\":{\"action\":2,\"handlers\":[{\"name\":\"app\",\"path\":\"C:\\\\Tools\\\\app.exe\"}]}";
+                File.WriteAllText(handlers, "{\"schemes\":{" + own + "," + mailto + "}}");
+                CallPrivate("ClearFirefox", "\"pritevel-test\"");
+                Assert.Equal("{\"schemes\":{" + mailto + "}}", File.ReadAllText(handlers));
+
+                File.WriteAllText(handlers, "{\"schemes\":{" + mailto + "," + own + "}}");
+                CallPrivate("ClearFirefox", "\"pritevel-test\"");
+                Assert.Equal("{\"schemes\":{" + mailto + "}}", File.ReadAllText(handlers));
             }
             finally
             {

@@ -68,7 +68,7 @@ namespace IXVEVO.SupportFramework.Common.Utilities
                         subKey = Registry.LocalMachine.CreateSubKey(regPath + "\\" + tempSubKey);
                     }
 
-                    if (subKey != null) {
+                    if (subKey != null && (foundPolicyKey || addKey)) {
                         if (addKey) {
                             LogInternal("Setting app settings at " + regPath + "\\" + tempSubKey);
                             subKey.SetValue("AppName", name);
@@ -98,7 +98,7 @@ namespace IXVEVO.SupportFramework.Common.Utilities
                 key.SetValue("", "URL: " + UrlProtocol + " Protocol");
                 key.SetValue("URL Protocol", "");
                 key = key.CreateSubKey(@"shell\open\command");
-                key.SetValue("", "\"" + exePath + "\" %1");
+                key.SetValue("", "\"" + exePath + "\" \"%1\"");
                 if (key != null) key.Close();
 
                 //disable open warning
@@ -152,10 +152,18 @@ namespace IXVEVO.SupportFramework.Common.Utilities
                     if (!string.IsNullOrEmpty(strContent)) {
                         int matchIndex = strContent.IndexOf(customerProtocol.ToLowerInvariant());
                         if (matchIndex > 0) {
-                            int endIndex = strContent.IndexOf("}", matchIndex);
+                            int endIndex = -1;
+                            for (int i = strContent.IndexOf("{", matchIndex), depth = 0; i > 0 && i < strContent.Length && endIndex < 0; i++) {
+                                if (strContent[i] == '{')
+                                    depth++;
+                                else if (strContent[i] == '}' && --depth == 0)
+                                    endIndex = i;
+                            }
                             if (endIndex > matchIndex) {
                                 if (strContent[matchIndex - 1] == ',')
                                     matchIndex -= 1;
+                                else if (strContent[endIndex + 1] == ',')
+                                    endIndex += 1;
                                 string strProtocolInfo = strContent.Substring(matchIndex, endIndex - matchIndex + 1);
                                 strContent = strContent.Replace(strProtocolInfo, "");
                                 File.WriteAllText(strHandlersPath, strContent);
