@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Xml;
 using PRITEVEL.ViewModel;
 using Xunit;
 
@@ -26,6 +30,48 @@ namespace PRITEVEL.Tests
         public void LogLocaleNameHandlesItsSpecialCases(string uiCulture, string locale)
         {
             Assert.Equal(locale, BCLogging.getLocaleName(uiCulture));
+        }
+
+        [Fact]
+        public void LogProductInfoIsWrittenWhenTheSystemSerialIsBlank()
+        {
+            XmlDocument xDoc = new XmlDocument();
+            xDoc.LoadXml("<payload/>");
+            typeof(BCLogging).GetMethod("addBCProductInfo", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new BCLogging(), new object[] { xDoc });
+
+            Assert.Equal("", ((XmlElement)xDoc.SelectSingleNode("payload/element/attribute[@name='SerialNumber']")).GetAttribute("value"));
+        }
+
+        [Fact]
+        public void PeakShiftModeReadsWhatThePowerControlInterfaceReturns()
+        {
+            string programFiles = Path.Combine(Path.GetTempPath(), "pritevel-pf-" + Guid.NewGuid().ToString("N"));
+            string interop = programFiles + "\\MellaDor\\Shared\\Net4.5\\Interop.hputilsLib.dll";
+            string previous = Environment.GetEnvironmentVariable("programfiles");
+            Environment.SetEnvironmentVariable("programfiles", programFiles);
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(interop));
+                File.Copy(typeof(RulesTests).Assembly.Location, interop);
+                Assert.True(new csSettings().checkPeakShiftMode());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("programfiles", previous);
+                File.Delete(interop);
+            }
+        }
+    }
+}
+
+namespace hputilsLib
+{
+    /// <summary> Answers as the vendor's power-control interface does on a system that supports it, outside peak-shift mode. </summary>
+    public class CaslCommandClass
+    {
+        public void Get(string name, out object value)
+        {
+            value = name == "Feature.PowerControl.Supported" ? (object)true : 0;
         }
     }
 }

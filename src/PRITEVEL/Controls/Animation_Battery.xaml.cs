@@ -9,7 +9,7 @@ namespace PRITEVEL.Controls
 {
     public partial class Animation_Battery
     {
-        public static Storyboard sb;
+        public Storyboard sb;
         public static readonly DependencyProperty Status_Property = DependencyProperty.Register("Status", typeof(string), typeof(Animation_Battery));
 
         public string Status

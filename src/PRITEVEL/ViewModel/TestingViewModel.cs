@@ -72,6 +72,8 @@ namespace PRITEVEL.ViewModel
                             Process p = new Process() { StartInfo = psInfo };
                             p.Start();
                             start = p.WaitForExit(90000);
+                            if (!start)
+                                p.Kill();
                         }
                         count++;
                     }

@@ -265,13 +265,13 @@ namespace PRITEVEL
             DateTime time = DateTime.UtcNow;
             XmlElement start = xDoc.CreateElement("attribute");
             start.SetAttribute("name", "start");
-            start.SetAttribute("value", time.ToString(@"MM/dd/yyyy hh:mm:ss UTC",
+            start.SetAttribute("value", time.ToString(@"MM/dd/yyyy HH:mm:ss UTC",
                                                 CultureInfo.InvariantCulture));
             session.AppendChild(start);
 
             XmlElement end = xDoc.CreateElement("attribute");
             end.SetAttribute("name", "end");
-            end.SetAttribute("value", time.ToString(@"MM/dd/yyyy hh:mm:ss UTC",
+            end.SetAttribute("value", time.ToString(@"MM/dd/yyyy HH:mm:ss UTC",
                                      CultureInfo.InvariantCulture));
             session.AppendChild(end);
 
@@ -296,7 +296,7 @@ namespace PRITEVEL
             //serial number
             XmlElement attribute = xDoc.CreateElement("attribute");
             attribute.SetAttribute("name", "SerialNumber");
-            attribute.SetAttribute("value", SerialNumber.Substring(3, 5));
+            attribute.SetAttribute("value", string.Concat(SerialNumber.Skip(3).Take(5)));
             element.AppendChild(attribute);
             //product nummber
             XmlElement attribute1 = xDoc.CreateElement("attribute");

@@ -2487,14 +2487,18 @@ namespace PRITEVEL
                     programDir = programDir + "\\MellaDor\\Shared\\Net4.5\\";
                 }
 
-                DynamicInvoke.Invoke(programDir + "Interop.hputilsLib", "hputilsLib.CaslCommandClass", "Get", new object[] { "Feature.PowerControl.Supported", isSupported }, null, true, false);
+                object[] supportedArgs = new object[] { "Feature.PowerControl.Supported", isSupported };
+                DynamicInvoke.Invoke(programDir + "Interop.hputilsLib", "hputilsLib.CaslCommandClass", "Get", supportedArgs, null, true, false);
+                isSupported = supportedArgs[1];
                 
                 if (isSupported == null)
                 {
                     isSupported = false;
                 }
 
-                DynamicInvoke.Invoke(programDir + "Interop.hputilsLib", "hputilsLib.CaslCommandClass", "Get", new object[] { "PowerControl.PeakShift", result }, null, true, false);
+                object[] resultArgs = new object[] { "PowerControl.PeakShift", result };
+                DynamicInvoke.Invoke(programDir + "Interop.hputilsLib", "hputilsLib.CaslCommandClass", "Get", resultArgs, null, true, false);
+                result = resultArgs[1];
 
                 if (result == null)
                 {
