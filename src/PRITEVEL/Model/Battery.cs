@@ -180,7 +180,7 @@ namespace PRITEVEL.Model
                 if (advancedMode)
                 {
                     setadvancedModeText(batteryindex, res);
-                    if ((res.testResultCode < 96) || ((res.testResultCode >= 112) && (res.testResultCode < 128)))
+                    if ((res.testResultCode < csSettings.NO_BATTERY) || ((res.testResultCode >= csSettings.VERY_WEAK) && (res.testResultCode < 128)))
                     {
                         AdvanceModeVisibility = Visibility.Visible;
                         BasicModeVisibility = Visibility.Collapsed;
@@ -207,7 +207,7 @@ namespace PRITEVEL.Model
                 switch (res.testResultCode)
                 {
                     #region OK Results
-                    case 0:
+                    case csSettings.OK:
                         batteryresultview = "ok";
                         BatteryStatusText = this.HCSettings.getResourceTranslation("strHealthValueOK");
                         BatteryDescText = this.HCSettings.getResourceTranslation("strMsgOK");
@@ -222,7 +222,7 @@ namespace PRITEVEL.Model
                         }
 
                         break;
-                    case 1:
+                    case csSettings.OK_NO_AC:
                         batteryresultview = "ok";
                         BatteryStatusText = HCSettings.getResourceTranslation("strHealthValueOK");
                         BatteryDescText = HCSettings.getResourceTranslation("strMsgOKNoAC");
@@ -236,7 +236,7 @@ namespace PRITEVEL.Model
                             BatteryButtonCommand = new RelayCommand(lnk1Bat2_Click);
                         }
                         break;
-                    case 3:
+                    case csSettings.OK_TEMP:
                         batteryresultview = "ok";
                         BatteryStatusText = HCSettings.getResourceTranslation("strHealthValueOK");
                         BatteryDescText = HCSettings.getResourceTranslation("strMsgOKTemp");
@@ -250,7 +250,7 @@ namespace PRITEVEL.Model
                             BatteryButtonCommand = new RelayCommand(lnk1Bat2_Click);
                         }
                         break;
-                    case 2:
+                    case csSettings.OK_MULTI_BATTERY:
                         batteryresultview = "ok";
                         BatteryStatusText = HCSettings.getResourceTranslation("strHealthValueOK");
                         BatteryDescText = HCSettings.getResourceTranslation("strMsgOKMulti");
@@ -264,7 +264,7 @@ namespace PRITEVEL.Model
                             BatteryButtonCommand = new RelayCommand(lnk1Bat2_Click);
                         }
                         break;
-                    case 4:
+                    case csSettings.OK_DEEP_DISCHARGE:
                         batteryresultview = "ok";
                         BatteryStatusText = HCSettings.getResourceTranslation("strHealthValueOK");
                         BatteryDescText = HCSettings.getResourceTranslation("strMsgOKDeep");
@@ -281,11 +281,11 @@ namespace PRITEVEL.Model
                     #endregion
 
                     #region Calibrate Results
-                    case 0x20:
-                    case 0x21:
-                    case 0x22:
-                    case 0x23:
-                    case 0x24:
+                    case csSettings.CALIBRATE:
+                    case csSettings.CALIBRATE_NO_AC:
+                    case csSettings.CALIBRATE_MUTLI_BATTERY:
+                    case csSettings.CALIBRATE_TEMP:
+                    case csSettings.CALIBRATE_DEEP_DISCHARGE:
                         batteryresultview = "poor";
                         BatteryStatusText = HCSettings.getResourceTranslation("strHealthValueCalibrate");
                         BatteryDescText = HCSettings.getResourceTranslation("strMsgCalibrate");
@@ -302,11 +302,11 @@ namespace PRITEVEL.Model
                     #endregion
 
                     #region Replacement Results
-                    case 0x30:
-                    case 0x31:
-                    case 0x32:
-                    case 0x33:
-                    case 0x34:
+                    case csSettings.WEAK:
+                    case csSettings.WEAK_NO_AC:
+                    case csSettings.WEAK_MUTLI_BATTERY:
+                    case csSettings.WEAK_TEMP:
+                    case csSettings.WEAK_DEEP_DISCHARGE:
                         batteryresultview = "poor";
                         BatteryStatusText = HCSettings.getResourceTranslation("strHealthValueWeak");
                         if (HCSettings.inWarranty(res))
@@ -330,15 +330,15 @@ namespace PRITEVEL.Model
                         }
                         break;
 
-                    case 0x40:
-                    case 0x41:
-                    case 0x42:
-                    case 0x44:
-                    case 0x45:
-                    case 0x46:
-                    case 0x47:
-                    case 0x48:
-                    case 0x49:
+                    case csSettings.BAD_CELL:
+                    case csSettings.TEMPERATURE_ALARM:
+                    case csSettings.BLOWN_FUSE:
+                    case csSettings.BAD_DESIGN_VOLTAGE:
+                    case csSettings.NOT_CHARGING:
+                    case csSettings.VOLTAGE_OUT_OF_SPEC:
+                    case csSettings.CORRUPT_CAPACITY:
+                    case csSettings.TRICKLE_OVERCHARGE:
+                    case csSettings.LOW_VOLTAGE_DISABLE:
                         batteryresultview = "fail";
                         BatteryStatusText = HCSettings.getResourceTranslation("strHealthValueReplace");
                         if (HCSettings.inWarranty(res))
@@ -370,11 +370,11 @@ namespace PRITEVEL.Model
                     #endregion
 
                     #region Very Weak Results
-                    case 0x70:
-                    case 0x71:
-                    case 0x72:
-                    case 0x73:
-                    case 0x74:
+                    case csSettings.VERY_WEAK:
+                    case csSettings.VERY_WEAK_NO_AC:
+                    case csSettings.VERY_WEAK_MUTLI_BATTERY:
+                    case csSettings.VERY_WEAK_TEMP:
+                    case csSettings.VERY_WEAK_DEEP_DISCHARGE:
                         batteryresultview = "fail";
                         BatteryStatusText = HCSettings.getResourceTranslation("strHealthValueVeryWeak");
                         if (HCSettings.inWarranty(res))
@@ -400,7 +400,7 @@ namespace PRITEVEL.Model
                     #endregion
 
                     #region No Battery
-                    case 0x60:
+                    case csSettings.NO_BATTERY:
                         batteryresultview = "unknown";
                         BatteryStatusText = HCSettings.getResourceTranslation("strNoBattery");
                         setLinkMessage(res);
@@ -418,12 +418,12 @@ namespace PRITEVEL.Model
                     #endregion
 
                     #region Unknown Results
-                    case 0x90:
-                    case 0x91:
-                    case 0x92:
-                    case 0x93:
-                    case 0x94:
-                    case 0x95:
+                    case csSettings.INVALID_DATA:
+                    case csSettings.BATTERY_NOT_COMMUNICATING:
+                    case csSettings.BATTERY_BUSY:
+                    case csSettings.BATTERY_TEST_FAIL:
+                    case csSettings.BATTERY_UI_FAIL:
+                    case csSettings.NO_CHARGE:
                         batteryresultview = "unknown";
                         BatteryStatusText = HCSettings.getResourceTranslation("COMMON_Unknown");
                         BatteryDescText = HCSettings.getResourceTranslation("strMsgUnknown");
@@ -454,19 +454,16 @@ namespace PRITEVEL.Model
             }
             catch (Exception ex)
             {
-                int num = 0x94;
-
-
                 AdvanceModeVisibility = Visibility.Collapsed;
                 BasicModeVisibility = Visibility.Visible;
                 batteryresultview = "unknown";
                 BatteryStatusText = HCSettings.getResourceTranslation("COMMON_Unknown");
                 BatteryDescText = HCSettings.getResourceTranslation("strMsgError");
                 if (res != null)
-                    res.testResultCode = 148;
+                    res.testResultCode = csSettings.BATTERY_UI_FAIL;
 
                 if (advancedMode)
-                    BatteryStatusText = BatteryStatusText + "(" + num.ToString("X") + ")";
+                    BatteryStatusText = BatteryStatusText + "(" + csSettings.BATTERY_UI_FAIL.ToString("X") + ")";
             }
         }
 
@@ -483,22 +480,22 @@ namespace PRITEVEL.Model
                 {
                     switch (res.testResultCode)
                     {
-                        case 0x00:
-                        case 0x01:
-                        case 0x02:
-                        case 0x03:
-                        case 0x04:
+                        case csSettings.OK:
+                        case csSettings.OK_NO_AC:
+                        case csSettings.OK_MULTI_BATTERY:
+                        case csSettings.OK_TEMP:
+                        case csSettings.OK_DEEP_DISCHARGE:
                             if (HCSettings.ShowHPBatteriesAccessories)
                             {
                                 PurchaseButtonVisibility = Visibility.Visible;
                                 PurchaseBatteryDesc = HCSettings.getResourceTranslation("strFulfillmentAccessories");
                             }
                             break;
-                        case 0x30:
-                        case 0x31:
-                        case 0x32:
-                        case 0x33:
-                        case 0x34:
+                        case csSettings.WEAK:
+                        case csSettings.WEAK_NO_AC:
+                        case csSettings.WEAK_MUTLI_BATTERY:
+                        case csSettings.WEAK_TEMP:
+                        case csSettings.WEAK_DEEP_DISCHARGE:
                             if (HCSettings.ShowHPBatteriesAccessories)
                             {
                                 if (!HCSettings.inWarranty(res))
@@ -523,15 +520,15 @@ namespace PRITEVEL.Model
                             }
 
                             break;
-                        case 0x40:
-                        case 0x41:
-                        case 0x42:
-                        case 0x44:
-                        case 0x45:
-                        case 0x46:
-                        case 0x47:
-                        case 0x48:
-                        case 0x49:
+                        case csSettings.BAD_CELL:
+                        case csSettings.TEMPERATURE_ALARM:
+                        case csSettings.BLOWN_FUSE:
+                        case csSettings.BAD_DESIGN_VOLTAGE:
+                        case csSettings.NOT_CHARGING:
+                        case csSettings.VOLTAGE_OUT_OF_SPEC:
+                        case csSettings.CORRUPT_CAPACITY:
+                        case csSettings.TRICKLE_OVERCHARGE:
+                        case csSettings.LOW_VOLTAGE_DISABLE:
                             if (HCSettings.ShowHPBatteriesAccessories)
                             {
                                 if (!HCSettings.inWarranty(res))
@@ -558,11 +555,11 @@ namespace PRITEVEL.Model
                             }
 
                             break;
-                        case 0x70:
-                        case 0x71:
-                        case 0x72:
-                        case 0x73:
-                        case 0x74:
+                        case csSettings.VERY_WEAK:
+                        case csSettings.VERY_WEAK_NO_AC:
+                        case csSettings.VERY_WEAK_MUTLI_BATTERY:
+                        case csSettings.VERY_WEAK_TEMP:
+                        case csSettings.VERY_WEAK_DEEP_DISCHARGE:
                             if (HCSettings.ShowHPBatteriesAccessories)
                             {
                                 if (!HCSettings.inWarranty(res))
@@ -589,7 +586,7 @@ namespace PRITEVEL.Model
 
 
                             break;
-                        case 0x60:
+                        case csSettings.NO_BATTERY:
                             if (res.deviceInstance == 1)
                             {
                                 if (HCSettings.ShowHPBatteriesAccessories)
@@ -599,11 +596,11 @@ namespace PRITEVEL.Model
                                 }
                             }
                             break;
-                        case 0x20:
-                        case 0x21:
-                        case 0x22:
-                        case 0x23:
-                        case 0x24:
+                        case csSettings.CALIBRATE:
+                        case csSettings.CALIBRATE_NO_AC:
+                        case csSettings.CALIBRATE_MUTLI_BATTERY:
+                        case csSettings.CALIBRATE_TEMP:
+                        case csSettings.CALIBRATE_DEEP_DISCHARGE:
                             PurchaseButtonVisibility = Visibility.Visible;
                             PurchaseBatteryDesc = HCSettings.getResourceTranslation("strMsgCalibrateLearn");
                             break;
@@ -632,16 +629,16 @@ namespace PRITEVEL.Model
             bool serviceMode = (bool)Application.Current.Properties["serviceMode"];
             switch (res.testResultCode)
             {
-                case 0x00:
-                case 0x01:
-                case 0x02:
-                case 0x03:
-                case 0x04:
-                case 0x20:
-                case 0x21:
-                case 0x22:
-                case 0x23:
-                case 0x24:
+                case csSettings.OK:
+                case csSettings.OK_NO_AC:
+                case csSettings.OK_MULTI_BATTERY:
+                case csSettings.OK_TEMP:
+                case csSettings.OK_DEEP_DISCHARGE:
+                case csSettings.CALIBRATE:
+                case csSettings.CALIBRATE_NO_AC:
+                case csSettings.CALIBRATE_MUTLI_BATTERY:
+                case csSettings.CALIBRATE_TEMP:
+                case csSettings.CALIBRATE_DEEP_DISCHARGE:
                     if (serviceMode && HCSettings.canBeSpare(res))
                     {
                         BatteryWarrantyIdDesc += " SOK";
@@ -658,25 +655,25 @@ namespace PRITEVEL.Model
 
                     ShowFailureID = Visibility.Collapsed;
                     break;
-                case 0x30:
-                case 0x31:
-                case 0x32:
-                case 0x33:
-                case 0x34:
-                case 0x40:
-                case 0x41:
-                case 0x42:
-                case 0x44:
-                case 0x45:
-                case 0x46:
-                case 0x47:
-                case 0x48:
-                case 0x49:
-                case 0x70:
-                case 0x71:
-                case 0x72:
-                case 0x73:
-                case 0x74:
+                case csSettings.WEAK:
+                case csSettings.WEAK_NO_AC:
+                case csSettings.WEAK_MUTLI_BATTERY:
+                case csSettings.WEAK_TEMP:
+                case csSettings.WEAK_DEEP_DISCHARGE:
+                case csSettings.BAD_CELL:
+                case csSettings.TEMPERATURE_ALARM:
+                case csSettings.BLOWN_FUSE:
+                case csSettings.BAD_DESIGN_VOLTAGE:
+                case csSettings.NOT_CHARGING:
+                case csSettings.VOLTAGE_OUT_OF_SPEC:
+                case csSettings.CORRUPT_CAPACITY:
+                case csSettings.TRICKLE_OVERCHARGE:
+                case csSettings.LOW_VOLTAGE_DISABLE:
+                case csSettings.VERY_WEAK:
+                case csSettings.VERY_WEAK_NO_AC:
+                case csSettings.VERY_WEAK_MUTLI_BATTERY:
+                case csSettings.VERY_WEAK_TEMP:
+                case csSettings.VERY_WEAK_DEEP_DISCHARGE:
                     int vpIssueType;
                     if (HCSettings.inWarranty(res) == true)
                     {
@@ -742,22 +739,22 @@ namespace PRITEVEL.Model
                 BCResults res = HCSettings.Results[index];
                 switch (res.testResultCode)
                 {
-                    case 0x00:            // all within range
-                    case 0x01:            // all within range but on batt power
-                    case 0x02:            // all within range but multiple batts
-                    case 0x03:            // all within range and temp is okay
-                    case 0x04:
+                    case csSettings.OK:            // all within range
+                    case csSettings.OK_NO_AC:            // all within range but on batt power
+                    case csSettings.OK_MULTI_BATTERY:            // all within range but multiple batts
+                    case csSettings.OK_TEMP:            // all within range and temp is okay
+                    case csSettings.OK_DEEP_DISCHARGE:
                         HCSettings.LaunchPSGRedirector("PRITEVELPowerAcc");
                         break;
-                    case 0x40:
-                    case 0x41:
-                    case 0x42:
-                    case 0x44:
-                    case 0x45:
-                    case 0x46:
-                    case 0x47:
-                    case 0x48:
-                    case 0x49:
+                    case csSettings.BAD_CELL:
+                    case csSettings.TEMPERATURE_ALARM:
+                    case csSettings.BLOWN_FUSE:
+                    case csSettings.BAD_DESIGN_VOLTAGE:
+                    case csSettings.NOT_CHARGING:
+                    case csSettings.VOLTAGE_OUT_OF_SPEC:
+                    case csSettings.CORRUPT_CAPACITY:
+                    case csSettings.TRICKLE_OVERCHARGE:
+                    case csSettings.LOW_VOLTAGE_DISABLE:
                         if (HCSettings.inWarranty(res))
                         {
                             HPInwarrantySupport(res);
@@ -768,16 +765,16 @@ namespace PRITEVEL.Model
                             HCSettings.LaunchPSGRedirector("PRITEVELReplaceBatt");
                         }
                         break;
-                    case 0x30:
-                    case 0x31:
-                    case 0x32:
-                    case 0x33:
-                    case 0x34:
-                    case 0x70:
-                    case 0x71:
-                    case 0x72:
-                    case 0x73:
-                    case 0x74:
+                    case csSettings.WEAK:
+                    case csSettings.WEAK_NO_AC:
+                    case csSettings.WEAK_MUTLI_BATTERY:
+                    case csSettings.WEAK_TEMP:
+                    case csSettings.WEAK_DEEP_DISCHARGE:
+                    case csSettings.VERY_WEAK:
+                    case csSettings.VERY_WEAK_NO_AC:
+                    case csSettings.VERY_WEAK_MUTLI_BATTERY:
+                    case csSettings.VERY_WEAK_TEMP:
+                    case csSettings.VERY_WEAK_DEEP_DISCHARGE:
                         if (HCSettings.inWarranty(res))
                         {
                             HPInwarrantySupport(res);
@@ -787,7 +784,7 @@ namespace PRITEVEL.Model
                             HCSettings.LaunchPSGRedirector("PRITEVELReplaceBatt");
                         }
                         break;
-                    case 0x60:
+                    case csSettings.NO_BATTERY:
                         if (index == 1)
                         {
                             HCSettings.LaunchPSGRedirector("PRITEVELBuy2ndBatt");
@@ -1268,10 +1265,10 @@ namespace PRITEVEL.Model
                 if (choice == 1)
                 {
 
-                    if ((res.testResultCode < 96) || ((res.testResultCode >= 112) && (res.testResultCode < 128)))
+                    if ((res.testResultCode < csSettings.NO_BATTERY) || ((res.testResultCode >= csSettings.VERY_WEAK) && (res.testResultCode < 128)))
                     {
                         int age = HCSettings.getBatteryAge(res);
-                        if ((res.testResultCode < 144) && (res.testResultCode != -99999))
+                        if ((res.testResultCode < csSettings.INVALID_DATA) && (res.testResultCode != -99999))
                         {
                             double chargeCapacity = Math.Round(res.chargeCapacity);
                             txtChargeCapacityValue = chargeCapacity.ToString() + "%";
@@ -1368,7 +1365,7 @@ namespace PRITEVEL.Model
                 }
                 if (choice == 2)
                 {
-                    if ((res.testResultCode < 96) || ((res.testResultCode >= 112) && (res.testResultCode < 128)))
+                    if ((res.testResultCode < csSettings.NO_BATTERY) || ((res.testResultCode >= csSettings.VERY_WEAK) && (res.testResultCode < 128)))
                     {
 
                         if (res.testResultCode != -99999)
