@@ -74,7 +74,7 @@ namespace PRITEVEL
                     element.SetAttribute("sequence-id", "0");
                     payload.AppendChild(element);
 
-                    if ((data.TestResult != null && data.TestResult != "") && (Convert.ToInt32(data.TestResult, 16) >= 96))
+                    if ((data.TestResult != null && data.TestResult != "") && (Convert.ToInt32(data.TestResult, 16) >= csSettings.NO_BATTERY))
                     {
                         //Testresult attribute
                         XmlElement attribute = xDoc.CreateElement("attribute");

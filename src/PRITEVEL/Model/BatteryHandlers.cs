@@ -6,7 +6,6 @@ using System.Windows.Media.Effects;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Media.Animation;
-using System.Text;
 using System.Security.Principal;
 using System.Xml.Serialization;
 using System.Web.Script.Serialization;
@@ -169,7 +168,7 @@ namespace PRITEVEL.Model
 
                     if (result != null)
                     {
-                        if ((result.testResultCode < 96) || (result.testResultCode >= 112 && result.testResultCode < 128))
+                        if ((result.testResultCode < csSettings.NO_BATTERY) || (result.testResultCode >= csSettings.VERY_WEAK && result.testResultCode < 128))
                         {
                             b1Failed = true;
                         }
@@ -178,7 +177,7 @@ namespace PRITEVEL.Model
                     result = HCSettings.Results[1];
                     if (result != null)
                     {
-                        if ((result.testResultCode < 96) || (result.testResultCode >= 112 && result.testResultCode < 128))
+                        if ((result.testResultCode < csSettings.NO_BATTERY) || (result.testResultCode >= csSettings.VERY_WEAK && result.testResultCode < 128))
                         {
                             b2Failed = true;
                         }
