@@ -810,17 +810,17 @@ namespace PRITEVEL
 
         internal static void launchPowerAssistant()
         {
-            string programNotFound = System.Environment.GetEnvironmentVariable("ProgramFiles");
-            string programNotFoundX86 = System.Environment.GetEnvironmentVariable("ProgramFiles(x86)");
+            string programDir = System.Environment.GetEnvironmentVariable("ProgramFiles");
+            string programDirX86 = System.Environment.GetEnvironmentVariable("ProgramFiles(x86)");
             string appPath = @"\MellaDor\HP Power Assistant\HPPA_Main.exe";
 
-            if (System.IO.File.Exists(programNotFound + appPath))
+            if (System.IO.File.Exists(programDir + appPath))
             {
-                appPath = programNotFound + appPath;
+                appPath = programDir + appPath;
             }
-            else if (is64Bit() && System.IO.File.Exists(programNotFoundX86 + appPath))
+            else if (is64Bit() && System.IO.File.Exists(programDirX86 + appPath))
             {
-                appPath = programNotFoundX86 + appPath;
+                appPath = programDirX86 + appPath;
             }else{
                 return;
             }
@@ -972,7 +972,7 @@ namespace PRITEVEL
             {
                 return false;
             }
-            else if (enTestDate.AddDays(-730).CompareTo(enDate) <= 0 && res.cycleCount <= WEAK_MUTLI_BATTERY && res.chargeCapacity > 80)
+            else if (enTestDate.AddDays(-730).CompareTo(enDate) <= 0 && res.cycleCount <= 50 && res.chargeCapacity > 80)
             {
                 return true;
             }
@@ -2743,17 +2743,17 @@ namespace PRITEVEL
         {
             try
             {
-                ushort width = 100;
-                StringBuilder width2 = new StringBuilder(width, width);
+                ushort bufferSize = 100;
+                StringBuilder warrantyID = new StringBuilder(bufferSize, bufferSize);
                 string serNum = getSerialNumber();
                 setTestDate();
 
                 LoadLibrary(getWarrantyDllPath());
 
-                SysDiagsCalculateWarrantyID(width2, width, serNum, errorCode, year, 
+                SysDiagsCalculateWarrantyID(warrantyID, bufferSize, serNum, errorCode, year, 
                     month, day, tdYear, tdMonth, tdDay, 3);
 
-                string retVal = width2.ToString();
+                string retVal = warrantyID.ToString();
                 if (retVal.Length == 27)
                 {
                     retVal = retVal.Substring(0, 25) + "23";

@@ -144,13 +144,13 @@ namespace IXVEVO.SupportFramework.Common.Utilities
             return File.Exists(Path.GetPathRoot(Environment.SystemDirectory) + @"windows\syswow64\notepad.exe");
         }
 
-        private static void ClearFirefox(string customerProtocol) {
+        private static void ClearFirefox(string customProtocol) {
             try {
                 string strHandlersPath = GetHandlersPath();
                 if (File.Exists(strHandlersPath)) {
                     string strContent = File.ReadAllText(strHandlersPath);
                     if (!string.IsNullOrEmpty(strContent)) {
-                        int matchIndex = strContent.IndexOf(customerProtocol.ToLowerInvariant());
+                        int matchIndex = strContent.IndexOf(customProtocol.ToLowerInvariant());
                         if (matchIndex > 0) {
                             int endIndex = -1;
                             for (int i = strContent.IndexOf("{", matchIndex), depth = 0; i > 0 && i < strContent.Length && endIndex < 0; i++) {

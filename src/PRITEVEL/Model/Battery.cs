@@ -942,7 +942,7 @@ namespace PRITEVEL.Model
                 string userInfo = GetUserInfo();
                 string dpsProductNumber = HCSettings.pNumber;
 
-                var httpResponsePost =
+                var jsonPost =
                 string.Concat("{" +
                 "  \"SessionId\": 0," +
                 "\"UseCase\": \"HPSA8\"," +
@@ -966,9 +966,9 @@ namespace PRITEVEL.Model
                 "}");
 
                 if (DebugLog.IsDebug)
-                    DebugLog.LogDebugMessage("Battery:: CheckEAS: Json Post: " + httpResponsePost);
+                    DebugLog.LogDebugMessage("Battery:: CheckEAS: Json Post: " + jsonPost);
 
-                byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(httpResponsePost);
+                byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(jsonPost);
                 httpWebRequest.ContentLength = byteArray.Length;
 
                 try
@@ -1055,18 +1055,18 @@ namespace PRITEVEL.Model
 
                     string DLLPath = "HP.SupportFramework.ServiceManager";
                     string DLLClass = "HP.SupportFramework.ServiceManager.Interfaces.ServiceInterface";
-                    object Instance = (object)DynamicInvoke.Invoke(DLLPath, DLLClass, "Instance", null, null, false);
+                    object serviceInterface = DynamicInvoke.Invoke(DLLPath, DLLClass, "Instance", null, null, false);
 
-                    string profileData = (string)DynamicInvoke.Invoke(DLLPath, DLLClass, "DecryptFile", new[] { profilePath }, Instance, true);
+                    string profileData = (string)DynamicInvoke.Invoke(DLLPath, DLLClass, "DecryptFile", new[] { profilePath }, serviceInterface, true);
 
                     var jsonSerializer = new System.Web.Script.Serialization.JavaScriptSerializer();
                     object jsonObj = jsonSerializer.DeserializeObject(profileData);
 
                     string customerId = ((((Dictionary<string, object>)jsonObj)["Credentials"]) as Dictionary<string, object>)["CustomerId"].ToString();
-                    var GeneralSettings_Row = (((Dictionary<string, object>)jsonObj)["CustomerProfileObject"]) as Dictionary<string, object>;
-                    string firstName = GeneralSettings_Row["FirstName"].ToString();
-                    string lastName = GeneralSettings_Row["LastName"].ToString();
-                    string emailaddress = GeneralSettings_Row["EmailAddress"].ToString();
+                    var customerProfile = (((Dictionary<string, object>)jsonObj)["CustomerProfileObject"]) as Dictionary<string, object>;
+                    string firstName = customerProfile["FirstName"].ToString();
+                    string lastName = customerProfile["LastName"].ToString();
+                    string emailaddress = customerProfile["EmailAddress"].ToString();
 
                     userInfo = "\"firstName\":\"" + firstName + "\",\"lastName\":\"" + lastName + "\",\"email\":\"" + emailaddress + "\",\"customerId\":" + customerId;
                 }

@@ -38,12 +38,12 @@ namespace PRITEVEL.Model
             string totalBatteryLife = " (" + currentBatterylife.ToString() + "%)";
             string retVal = "";
             System.Windows.Forms.BatteryChargeStatus batteryChargeStatus = System.Windows.Forms.SystemInformation.PowerStatus.BatteryChargeStatus;
-            System.Windows.Forms.PowerLineStatus PowerLineStatus = System.Windows.Forms.SystemInformation.PowerStatus.PowerLineStatus;
+            System.Windows.Forms.PowerLineStatus powerLineStatus = System.Windows.Forms.SystemInformation.PowerStatus.PowerLineStatus;
 
             System.Windows.Application.Current.Properties["currentBatteryChargeStatus"] = batteryChargeStatus;
-            System.Windows.Application.Current.Properties["currentPowerLineStatus"] = PowerLineStatus;
+            System.Windows.Application.Current.Properties["currentPowerLineStatus"] = powerLineStatus;
 
-            if (PowerLineStatus == System.Windows.Forms.PowerLineStatus.Online)
+            if (powerLineStatus == System.Windows.Forms.PowerLineStatus.Online)
             {
                 if (DebugLog.IsDebug)
                     DebugLog.LogDebugMessage("BatteryHandlers::GetBatteryChargeStatus: online, " + batteryChargeStatus.ToString());

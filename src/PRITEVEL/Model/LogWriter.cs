@@ -80,8 +80,8 @@ namespace PRITEVEL
                 string subKey = "Software\\" + set64BitPath() + "MellaDor\\HPHCTest";
                 string regValue = null;
 
-                RegistryKey subkeyiKey = rk.OpenSubKey(subKey);
-                regValue = (string)subkeyiKey.GetValue("Log");
+                RegistryKey logKey = rk.OpenSubKey(subKey);
+                regValue = (string)logKey.GetValue("Log");
                 if (regValue == null)
                 {
                     return false;
