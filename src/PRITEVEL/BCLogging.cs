@@ -333,8 +333,7 @@ namespace PRITEVEL
         {
             if (strName != "")
             {
-                string tmp_lower = strName.Substring(0, 2);
-                switch (tmp_lower)
+                switch (strName.Substring(0, 2))
                 {
                     case "ar":
                         return "ar-SA";

@@ -225,13 +225,10 @@ namespace PRITEVEL
             ManagementObjectSearcher oSearcher;
             ManagementObjectCollection oReturnCollection;
 
-            string sysDrive = System.Environment.ExpandEnvironmentVariables("%SystemDrive%");
-
             try
             {
                 string pNum = "";
                 string pName = "";
-                Object[] prms = new Object[2];
 
                 // get pNum
                 oMs = new ManagementScope("\\\\localhost\\root\\wmi");
@@ -554,11 +551,11 @@ namespace PRITEVEL
                                 {
                                     if (string.Compare(oReturn["Name"].ToString(), "Primary", true) == 0)
                                     {
-                                        charge = (Int16)Int16.Parse(oReturn["EstimatedChargeRemaining"].ToString());
+                                        charge = Int16.Parse(oReturn["EstimatedChargeRemaining"].ToString());
                                     }
                                     else
                                     {
-                                        charge2 = (Int16)Int16.Parse(oReturn["EstimatedChargeRemaining"].ToString());
+                                        charge2 = Int16.Parse(oReturn["EstimatedChargeRemaining"].ToString());
                                     }
                                 }
                             }
@@ -752,7 +749,6 @@ namespace PRITEVEL
         {
             try
             {
-                string lang = getResourceTranslation("TS_Version") + ": ";
                 string str = getAslLanguage();
                 path = path + "\\" + str;
                 if (System.IO.File.Exists(getBatteryCheckContent() + "\\HPSFViewer.exe") && Validation.VerifyHPSignature(getBatteryCheckContent() + "\\HPSFViewer.exe"))
@@ -1020,7 +1016,6 @@ namespace PRITEVEL
             {
                 CultureInfo enUS = new CultureInfo("en-US");
 
-                HPWarranty hpw = new HPWarranty();
 
                 IXVEVO.SupportFramework.HPSFWarranty.HPWarranty.GetWarrantyDate(IXVEVO.SupportFramework.HPSFWarranty.HPWarranty.WarrantyCategory.HPSFBC_APP);
                 DateTime batteryDate = getBatteryManufactureDate(res);
@@ -1127,7 +1122,6 @@ namespace PRITEVEL
         {
             try
             {
-                HPWarranty hpw = new HPWarranty();
                 DateTime todayDate = IXVEVO.SupportFramework.HPSFWarranty.HPWarranty.GetWarrantyDate(IXVEVO.SupportFramework.HPSFWarranty.HPWarranty.WarrantyCategory.HPSFBC_APP);
                 DateTime endDate = GetSystemWarrantyEndDate();
 
@@ -1188,7 +1182,7 @@ namespace PRITEVEL
                 }
                 if (regKey != null && regKey.GetValue("Born_On_Date", null) != null)
                 {
-                    string value = (string)regKey.GetValue("Born_On_Date", (object)null);
+                    string value = (string)regKey.GetValue("Born_On_Date", null);
                     if (!string.IsNullOrEmpty(value))
                     {
                         y = Convert.ToUInt16(value.Substring(0, 4));
@@ -1205,7 +1199,6 @@ namespace PRITEVEL
                     }
                 }
 
-                HPWarranty hpw = new HPWarranty();
                 DateTime date = IXVEVO.SupportFramework.HPSFWarranty.HPWarranty.GetWarrantyDate(IXVEVO.SupportFramework.HPSFWarranty.HPWarranty.WarrantyCategory.HPSFBC_APP);
 
                 if (date.CompareTo(new DateTime(1, 1, 1, enUS.Calendar)) > 0)
@@ -2217,7 +2210,6 @@ namespace PRITEVEL
             }
             else
             {
-                HPWarranty hpw = new HPWarranty();
                 warranty.AppendChild(xDoc.CreateTextNode(IXVEVO.SupportFramework.HPSFWarranty.HPWarranty.GetServiceRemainDays().ToString()));
             }
 
@@ -2819,11 +2811,10 @@ namespace PRITEVEL
         {
             try
             {
-                string xmlFile = strXMLFilePath;
                 XmlDocument xDoc = new XmlDocument();
-                xDoc.Load(xmlFile);
+                xDoc.Load(strXMLFilePath);
                 xDoc.SelectSingleNode(strXPathExpression).InnerText = strXMLNodeValue;
-                xDoc.Save(xmlFile);
+                xDoc.Save(strXMLFilePath);
             }
             catch { }
         }
@@ -2832,14 +2823,13 @@ namespace PRITEVEL
         {
             try
             {
-                string xmlFile = strXMLFilePath;
                 XmlDocument xDoc = new XmlDocument();
-                xDoc.Load(xmlFile);
+                xDoc.Load(strXMLFilePath);
                 XmlNode node = xDoc.SelectSingleNode(strXPathExpression);
                 XmlNode xmlNode = xDoc.CreateNode(XmlNodeType.Element, strXMLNodeName, null);
                 xmlNode.InnerText = strXMLNodeValue;
                 node.AppendChild(xmlNode);
-                xDoc.Save(xmlFile);
+                xDoc.Save(strXMLFilePath);
             }
             catch { }
         }

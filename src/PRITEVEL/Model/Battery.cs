@@ -625,7 +625,6 @@ namespace PRITEVEL.Model
 
         private void setWarrantyMessage(BCResults res)
         {
-            IXVEVO.SupportFramework.HPSFWarranty.HPWarranty serialData = new IXVEVO.SupportFramework.HPSFWarranty.HPWarranty();
             bool serviceMode = (bool)Application.Current.Properties["serviceMode"];
             switch (res.testResultCode)
             {
@@ -1017,9 +1016,8 @@ namespace PRITEVEL.Model
                         }
                     }
                 }
-                catch (System.Net.WebException webex)
+                catch (System.Net.WebException)
                 {
-                    System.Net.HttpWebResponse errorResponse = (System.Net.HttpWebResponse)webex.Response;
                 }
                 finally
                 {
