@@ -60,9 +60,9 @@ namespace PRITEVEL.Tests
             result.updateProperties();
             Assert.Equal(32767, result.current);
 
-            result.debugProperties[7] = "64535";
+            result.debugProperties[7] = "65535";
             result.updateProperties();
-            Assert.Equal(-1000, result.current);
+            Assert.Equal(-1, result.current);
         }
     }
 }

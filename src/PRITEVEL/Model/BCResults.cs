@@ -44,7 +44,7 @@ namespace PRITEVEL
             voltage= (string)debugProperties[6];
             current= Convert.ToInt32(debugProperties[7]);
             if (current > 32767)
-                current -= 65535;
+                current -= 65536;
             designVoltage = (string)debugProperties[8];
             batteryStatus = Convert.ToInt32(debugProperties[9]);
             cellVoltage1= (string)debugProperties[10];
