@@ -1840,7 +1840,7 @@ namespace PRITEVEL
             try
             {
                 string lang = (string)Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\" + set64BitPath() + "MellaDor\\HPActiveSupport\\HPHC").GetValue("Lang", "");
-                return true;
+                return !string.IsNullOrEmpty(lang);
             }
             catch
             {

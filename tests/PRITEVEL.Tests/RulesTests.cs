@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Xml;
+using Microsoft.Win32;
 using PRITEVEL.ViewModel;
 using Xunit;
 
@@ -30,6 +31,26 @@ namespace PRITEVEL.Tests
         public void LogLocaleNameHandlesItsSpecialCases(string uiCulture, string locale)
         {
             Assert.Equal(locale, BCLogging.getLocaleName(uiCulture));
+        }
+
+        [Fact]
+        public void LanguageKeyCountsOnlyWithALangValue()
+        {
+            csSettings settings = new csSettings();
+            string hphc = "Software\\" + settings.set64BitPath() + "MellaDor\\HPActiveSupport\\HPHC";
+            try
+            {
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(hphc))
+                {
+                    Assert.False(settings.TestExistanceLangRegistryKeyValue());
+                    key.SetValue("Lang", "de-DE");
+                    Assert.True(settings.TestExistanceLangRegistryKeyValue());
+                }
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(hphc, false);
+            }
         }
 
         [Fact]
