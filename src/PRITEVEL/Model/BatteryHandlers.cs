@@ -98,7 +98,8 @@ namespace PRITEVEL.Model
                     result = HCSettings.Results[1];
                 }
 
-                HCSettings.writeLegacyFile(result);
+                if (result != null)
+                    HCSettings.writeLegacyFile(result);
                 SetChargeVisibility();
 
                 Battery b = new Battery(result, 1, HCSettings);
