@@ -85,7 +85,7 @@ namespace PRITEVEL.ViewModel
             }
             catch (Exception ex)
             {
-
+                testCancelled = true; // the results then say the test did not complete
             }
         }
 
