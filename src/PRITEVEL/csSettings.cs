@@ -381,7 +381,7 @@ namespace PRITEVEL
             }
         }
 
-        internal bool IsPSGRedirectorValid
+        internal bool IsHPSAValid
         {
             get
             {
@@ -401,7 +401,7 @@ namespace PRITEVEL
             }
         }
 
-        internal bool IsHPSAValid
+        internal bool IsPSGRedirectorValid
         {
             get
             {
