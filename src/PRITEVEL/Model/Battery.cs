@@ -1016,8 +1016,12 @@ namespace PRITEVEL.Model
                         }
                     }
                 }
-                catch (System.Net.WebException)
+                catch (System.Net.WebException ex)
                 {
+                    if (ex.Response != null)
+                        ex.Response.Close();
+                    if (DebugLog.IsDebug)
+                        DebugLog.LogDebugMessage("Battery:: CheckEAS: Error: " + ex.Message);
                 }
                 finally
                 {
