@@ -1064,13 +1064,13 @@ namespace PRITEVEL.Model
                     var jsonSerializer = new System.Web.Script.Serialization.JavaScriptSerializer();
                     object jsonObj = jsonSerializer.DeserializeObject(profileData);
 
-                    string customerId = ((((Dictionary<string, object>)jsonObj)["Credentials"]) as Dictionary<string, object>)["CustomerId"].ToString();
+                    object customerId = ((((Dictionary<string, object>)jsonObj)["Credentials"]) as Dictionary<string, object>)["CustomerId"];
                     var customerProfile = (((Dictionary<string, object>)jsonObj)["CustomerProfileObject"]) as Dictionary<string, object>;
                     string firstName = customerProfile["FirstName"].ToString();
                     string lastName = customerProfile["LastName"].ToString();
                     string emailaddress = customerProfile["EmailAddress"].ToString();
 
-                    userInfo = "\"firstName\":\"" + firstName + "\",\"lastName\":\"" + lastName + "\",\"email\":\"" + emailaddress + "\",\"customerId\":" + customerId;
+                    userInfo = "\"firstName\":" + jsonSerializer.Serialize(firstName) + ",\"lastName\":" + jsonSerializer.Serialize(lastName) + ",\"email\":" + jsonSerializer.Serialize(emailaddress) + ",\"customerId\":" + jsonSerializer.Serialize(customerId);
                 }
             }
             catch (Exception e)
