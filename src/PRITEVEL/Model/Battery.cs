@@ -700,7 +700,7 @@ namespace PRITEVEL.Model
                                 break;
                             default:
                                 {
-                                    BatteryWarrantyIdDesc = " N/A";
+                                    BatteryWarrantyIdDesc += " N/A";
                                 }
                                 break;
                         }
