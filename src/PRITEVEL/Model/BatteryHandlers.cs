@@ -47,15 +47,15 @@ namespace PRITEVEL.Model
             {
                 if (DebugLog.IsDebug)
                     DebugLog.LogDebugMessage("BatteryHandlers::GetBatteryChargeStatus: online, " + batteryChargeStatus.ToString());
-                if ((batteryChargeStatus & System.Windows.Forms.BatteryChargeStatus.Charging) == System.Windows.Forms.BatteryChargeStatus.Charging)
+                if (batteryChargeStatus != System.Windows.Forms.BatteryChargeStatus.Unknown && (batteryChargeStatus & System.Windows.Forms.BatteryChargeStatus.Charging) == System.Windows.Forms.BatteryChargeStatus.Charging)
                 {
                     retVal = HCSettings.getResourceTranslation("strStatusCharging") + totalBatteryLife;
                 }
-                else if ((batteryChargeStatus & System.Windows.Forms.BatteryChargeStatus.High) == System.Windows.Forms.BatteryChargeStatus.High)
+                else if (batteryChargeStatus != System.Windows.Forms.BatteryChargeStatus.Unknown && (batteryChargeStatus & System.Windows.Forms.BatteryChargeStatus.High) == System.Windows.Forms.BatteryChargeStatus.High)
                 {
                     retVal = HCSettings.getResourceTranslation("strStatusCharged") + totalBatteryLife;
                 }
-                else if ((batteryChargeStatus & System.Windows.Forms.BatteryChargeStatus.NoSystemBattery) == System.Windows.Forms.BatteryChargeStatus.NoSystemBattery)
+                else if (batteryChargeStatus != System.Windows.Forms.BatteryChargeStatus.Unknown && (batteryChargeStatus & System.Windows.Forms.BatteryChargeStatus.NoSystemBattery) == System.Windows.Forms.BatteryChargeStatus.NoSystemBattery)
                 {
                     retVal = HCSettings.getResourceTranslation("strNoBattery");
                 }
