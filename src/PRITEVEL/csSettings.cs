@@ -2047,7 +2047,7 @@ namespace PRITEVEL
                 {
                     foreach (ManagementObject queryObj in searcher.Get())
                     {
-                        strFirst11 = (string)queryObj["SystemFamily"];
+                        strFirst11 = (string)queryObj["SystemFamily"] ?? "";
                         break;
                     }
                     if (strFirst11.Length > 11)
