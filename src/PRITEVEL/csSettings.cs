@@ -2464,7 +2464,7 @@ namespace PRITEVEL
                 object result = null;
                 string programDir = System.Environment.GetEnvironmentVariable("programfiles");
                 if (
-                        System.IO.File.Exists(@"c:\windows\syswow64\notepad.exe")
+                        System.IO.File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.Windows) + @"\syswow64\notepad.exe")
                    )
                 {
                     programDir = System.Environment.GetEnvironmentVariable("ProgramFiles(x86)");

@@ -119,7 +119,7 @@ namespace PRITEVEL
 
         internal bool is64BitSystem()
         {
-            if (File.Exists(@"c:\windows\syswow64\notepad.exe"))
+            if (File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.Windows) + @"\syswow64\notepad.exe"))
             {
                 return true;
             }
