@@ -602,6 +602,7 @@ namespace PRITEVEL
                         strDynamic += strBattery;
 
                         regDevice.SetValue("Dynamic", strDynamic);
+                        regDevice.Close();
                     }
                 }
             }

@@ -82,6 +82,7 @@ namespace PRITEVEL
 
                 RegistryKey logKey = rk.OpenSubKey(subKey);
                 regValue = (string)logKey.GetValue("Log");
+                logKey.Close();
                 if (regValue == null)
                 {
                     return false;
