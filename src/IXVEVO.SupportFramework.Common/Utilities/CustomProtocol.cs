@@ -33,6 +33,7 @@ namespace IXVEVO.SupportFramework.Common.Utilities
                 }
 
                 registryKey.SetValue("WarnOnOpen", 0, RegistryValueKind.DWord);
+                registryKey.Close();
             } catch (Exception e) {
                 LogInternal(String.Format("exception in method disableOpenWarning: {0}", e.Message));
             }
@@ -56,10 +57,12 @@ namespace IXVEVO.SupportFramework.Common.Utilities
                             foundPolicyKey = true;
                             break;
                         }
+                        if (subKey != null) subKey.Close();
                     }
 
                     if (foundPolicyKey) {
                         if (addKey) {
+                            subKey.Close();
                             subKey = Registry.LocalMachine.OpenSubKey(regPath + "\\" + tempSubKey, true);
                         }
                     } else if (addKey) {
@@ -97,7 +100,9 @@ namespace IXVEVO.SupportFramework.Common.Utilities
 
                 key.SetValue("", "URL: " + UrlProtocol + " Protocol");
                 key.SetValue("URL Protocol", "");
+                RegistryKey protocolKey = key;
                 key = key.CreateSubKey(@"shell\open\command");
+                protocolKey.Close();
                 key.SetValue("", "\"" + exePath + "\" \"%1\"");
                 if (key != null) key.Close();
 
